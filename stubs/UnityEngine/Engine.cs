@@ -11,7 +11,7 @@ namespace UnityEngine
 		// Unscaled seconds in one frame.
 		public const float step = 0.02f;
 		public static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>> ();
-		internal static readonly List<GameObject> objects = new List<GameObject> ();
+		public static readonly List<GameObject> objects = new List<GameObject> ();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo> ();
 		static int pendingLevel = -1;
 		static bool inFrame;
