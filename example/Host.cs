@@ -142,9 +142,9 @@ public static class Host
 	{
 		Console.WriteLine ("scene " + Application.loadedLevel + " " + Application.loadedLevelName);
 		foreach (GameObject o in Engine.objects.ToArray ()) {
-			GUIText text = o.transform.GetComponentInChildren<GUIText> ();
 			if (!o.activeInHierarchy || !(o.guiTexture || o.guiText) || (o.transform.parent && o.transform.parent.guiTexture))
 				continue;
+			GUIText text = o.transform.GetComponentInChildren<GUIText> ();
 			Console.WriteLine ("  " + o.name + (o.guiTexture ? " [" + (o.guiTexture.texture ? o.guiTexture.texture.name : "no texture") + "]" : "")
 				+ (text ? " \"" + text.text + "\"" : "") + (o.guiTexture && o.guiTexture.color == Color.green ? " green" : ""));
 		}
