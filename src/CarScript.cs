@@ -99,6 +99,7 @@ public class CarScript : MonoBehaviour
 
 		// calulcating engine RPM
 		EngineRPM = (FrontLeftWheel.rpm + FrontRightWheel.rpm) / 2 * GearRatio[CurrentGear];
+		ShiftGears();
 
 		// set audio pitch depending on velocity
 		audio.pitch = 0.2f + rigidbody.velocity.magnitude * 0.03f;

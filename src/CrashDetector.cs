@@ -35,9 +35,9 @@ public class CrashDetector : MonoBehaviour
 		    if (other.collider.tag == "Crasher" && Time.timeSinceLevelLoad > (lastCrashTime + 1)) {
 					hitSoundSource.Play();
 					stats.crashCount ++;
+					lastCrashTime = Time.timeSinceLevelLoad;
 					if (stats.crashCount == 3) {
 							stats.isCrashed = true;
-							lastCrashTime = Time.timeSinceLevelLoad;
 
 					}
 

@@ -109,7 +109,12 @@ public class MainMenuController : MonoBehaviour {
         {
             if (Input.GetTouch(0).phase == TouchPhase.Ended)
             {
-				
+				// A purchase removes the ads for good: it is saved, and the button loses its texture as in Start.
+				if (IABAndroid.purchaseProduct("remove_ads")) {
+					stats.saveGame.isInappDone = true;
+					stats.SaveDataToFile();
+					removeAds.texture = null;
+				}
             }
         }
 

@@ -113,6 +113,33 @@ public class JobTests
 	}
 
 	[Fact]
+	public void RemoveAdsUnpaidIsRefusedAndTheAdsStayOn ()
+	{
+		string output = Start ("tap removeAds");
+		Assert.Contains ("IABAndroid: purchase of remove_ads refused, unpaid", output);
+		Assert.Equal ("removeAds", Texture ("removeAds"));
+		output = Run ("tap play", "tap 1", "tap tapToStartScreen", park, parkRear);
+		Assert.Contains ("interstitial shown", output);
+		Assert.False (FileManager.getInstance ().fetchStats ().isInappDone);
+	}
+
+	[Fact]
+	public void RemoveAdsPaidIsSavedAndTurnsTheAdsOffAfterAMenuRestart ()
+	{
+		IABAndroid.paid = product => product == "remove_ads";
+		try {
+			Start ("tap removeAds");
+		} finally {
+			IABAndroid.paid = product => false;
+		}
+		Assert.Null (Find ("removeAds").guiTexture.texture);
+		Assert.True (FileManager.getInstance ().fetchStats ().isInappDone);
+		string output = Run ("tap play", "tap 1", "tap tapToStartScreen", park, parkRear, "tap mainMenuButton", "wait 0.02");
+		Assert.DoesNotContain ("interstitial shown", output);
+		Assert.Null (Find ("removeAds").guiTexture.texture);
+	}
+
+	[Fact]
 	public void EscapeInTheMenuQuits ()
 	{
 		Start ("key escape");
@@ -157,6 +184,20 @@ public class JobTests
 		Run ("wait 0.02");
 		Assert.Equal (0, Car.RearLeftWheel.motorTorque);
 		Assert.Equal (0, Car.FrontRightWheel.steerAngle);
+	}
+
+	[Fact]
+	public void TheGearboxShiftsUpAndDownByTheWheelsRpm ()
+	{
+		InLevel ();
+		Car.FrontLeftWheel.rpm = Car.FrontRightWheel.rpm = 1000;
+		Run ("wait 0.02");
+		Assert.Equal (1, Car.CurrentGear);
+		Host.Touch (TouchPhase.Stationary, "accelerator");
+		Assert.Equal (600 / 2.71f, Car.RearLeftWheel.motorTorque, 3);
+		Car.FrontLeftWheel.rpm = Car.FrontRightWheel.rpm = 300;
+		Run ("wait 0.02");
+		Assert.Equal (0, Car.CurrentGear);
 	}
 
 	[Fact]
@@ -288,11 +329,20 @@ public class JobTests
 	}
 
 	[Fact]
+	public void HitsWithinASecondOfACrashDoNotCount ()
+	{
+		InLevel ("wait 1.1", "hit Car Wall", "wait 0.5", "hit Car Wall");
+		Assert.Equal (1, Communicator.instance.crashCount);
+		Run ("wait 0.7", "hit Car Wall");
+		Assert.Equal (2, Communicator.instance.crashCount);
+	}
+
+	[Fact]
 	public void TheEndScreenRestartsGoesToTheMenuOrOnAndLevel35WrapsToOne ()
 	{
 		InLevel (park, parkRear, "tap restartButton", "tap tapToStartScreen", park, parkRear, "tap nextLevelButton");
 		Assert.Equal (2, Application.loadedLevel);
-		Run ("tap tapToStartScreen", park, parkRear, "tap mainMenuButton");
+		Run ("tap tapToStartScreen", park, parkRear, "tap mainMenuButton", "wait 0.02");
 		Assert.Equal (0, Application.loadedLevel);
 		PlayerPrefs.SetInt ("levelCompleted", 35);
 		Run ("tap play", "tap 35", "tap tapToStartScreen", park, parkRear, "tap nextLevelButton");
@@ -341,6 +391,7 @@ public class JobTests
 	{
 		string output = Start ("tap play:0:-70", "tap rate:0:-70", "tap moreGames:0:-70", "tap removeAds:0:-70");
 		Assert.DoesNotContain ("OpenURL", output);
+		Assert.DoesNotContain ("purchase", output);
 		Assert.True (Shown ("play"));
 		Assert.False (Shown ("levels"));
 	}
