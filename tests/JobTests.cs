@@ -342,7 +342,7 @@ public class JobTests
 	{
 		InLevel (park, parkRear, "tap restartButton", "tap tapToStartScreen", park, parkRear, "tap nextLevelButton");
 		Assert.Equal (2, Application.loadedLevel);
-		Run ("tap tapToStartScreen", park, parkRear, "tap mainMenuButton", "wait 0.02");
+		Run ("tap tapToStartScreen", park, parkRear, "tap mainMenuButton");
 		Assert.Equal (0, Application.loadedLevel);
 		PlayerPrefs.SetInt ("levelCompleted", 35);
 		Run ("tap play", "tap 35", "tap tapToStartScreen", park, parkRear, "tap nextLevelButton");
