@@ -33,12 +33,12 @@ public class DestinationCollisionDetection : MonoBehaviour
 	}
 	void OnTriggerExit(Collider other)
 	{
-		if (this.gameObject.name == "FrontCollider" && stats.isFrontTriggered) {
+		if (other.gameObject.name == "FrontCarCollider" && this.gameObject.name == "FrontCollider" && stats.isFrontTriggered) {
 			
 			stats.isFrontTriggered = false;
 			
 		} 
-		else if(this.gameObject.name == "RearCollider" && stats.isRearTriggered)
+		else if(other.gameObject.name == "RearCarCollider" && this.gameObject.name == "RearCollider" && stats.isRearTriggered)
 		{
 			stats.isRearTriggered = false;
 			

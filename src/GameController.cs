@@ -151,7 +151,7 @@ public class GameController : MonoBehaviour
         missionEndTime.gameObject.SetActive(true);
         restartButton.gameObject.SetActive(true);
         mainMenuButton.gameObject.SetActive(true);
-        nextLevelButton.gameObject.SetActive(true);
+        nextLevelButton.gameObject.SetActive(isSuccess);
     }
 
     // Should be called only when user reaches the parking position or crashes

@@ -279,7 +279,7 @@ public class JobTests
 	[Fact]
 	public void ParkingBelowSpeedOneCompletesTheLevelUnlocksTheNextAndSaves ()
 	{
-		string output = InLevel ("speed 5", park, parkRear);
+		string output = InLevel ("speed 5", park, parkRear, "exit FrontLeftWheel FrontCollider");
 		Assert.False (Shown ("missionEndScreen"));
 		output += Run ("hold 0.5 brake");
 		Assert.Equal ("Complete", Text ("missionEndText"));
